@@ -22,7 +22,7 @@ public static class AudioUtils
         Object.Destroy(obj, clip.length + 0.1f);
     }
 
-    public static void PlayClipAtAudioListener(AudioClip clip, float volume)
+    public static void PlayClipAtAudioListener(AudioClip clip, float volume = 1f)
     {
         AudioListener audioListener = Object.FindFirstObjectByType<AudioListener>();
         // Parenting to the listener with spatialBlend 0 makes the sound play at full level with no

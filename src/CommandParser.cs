@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -104,12 +105,9 @@ public class CommandParser
                     // failure, such as "vsync abc", lands in the catch block and is reported as an
                     // execution error, not as an unknown command.
                     object[] args = commandDef.Placeholders
-                        .Select(ph => ph.Parser(match.Groups[ph.Name].Value))
+                        .Select(ph => ph.Parser(Unquote(match.Groups[ph.Name].Value)))
                         .ToArray();
 
-                    // DynamicInvoke wraps exceptions thrown by the handler in
-                    // TargetInvocationException, so ex.Message in the catch may hold the wrapper's
-                    // text rather than the inner message.
                     var result = commandDef.Action.DynamicInvoke(args) as string;
                     if (string.IsNullOrEmpty(result))
                     {
@@ -120,6 +118,11 @@ public class CommandParser
                 }
                 catch (Exception ex)
                 {
+                    // DynamicInvoke wraps exceptions thrown by the handler; the reply gives the
+                    // handler's own message.
+                    if (ex is TargetInvocationException { InnerException: not null })
+                        ex = ex.InnerException;
+
                     Debug.LogError(ex);
                     return "Error executing command: " + ex.Message;
                 }
@@ -188,17 +191,20 @@ public class CommandParser
         string result = Regex.Replace(template, @"<(\w+)>", m =>
         {
             string placeholderName = m.Groups[1].Value;
-            string value = match.Groups[placeholderName].Value;
-            // Only the echoed message strips the quotes. String arguments passed to handlers keep
-            // their quotes.
-            if (value.StartsWith("\"") && value.EndsWith("\"") && value.Length >= 2)
-            {
-                value = value.Substring(1, value.Length - 2);
-            }
-            return value;
+            return Unquote(match.Groups[placeholderName].Value);
         });
 
         return result;
+    }
+
+    private static string Unquote(string value)
+    {
+        // Both the handlers and the echoed message get a quoted argument without its quotes.
+        if (value.StartsWith("\"") && value.EndsWith("\"") && value.Length >= 2)
+        {
+            value = value.Substring(1, value.Length - 2);
+        }
+        return value;
     }
 
     private static bool TryParseBool(string value, out bool result)

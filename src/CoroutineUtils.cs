@@ -18,6 +18,19 @@ public static class CoroutineUtils
         Object.Destroy(obj, 1f);
     }
 
+    public static Task RunCoroutineAsync(this MonoBehaviour behaviour, IEnumerator coroutine)
+    {
+        TaskCompletionSource completion = new();
+        behaviour.StartCoroutine(RunAndComplete(coroutine, completion));
+        return completion.Task;
+    }
+
+    private static IEnumerator RunAndComplete(IEnumerator coroutine, TaskCompletionSource completion)
+    {
+        yield return coroutine;
+        completion.SetResult();
+    }
+
     private class CoroutineDummy : MonoBehaviour
     {
 

@@ -102,10 +102,10 @@ public static class DebugCommands
             return $"mousesens {player.CharacterController.LookSensitivityMouse}";
         });
 
-        // The value is accepted but not applied; only the current sensitivity is reported.
         parser.RegisterCommand("mousesens <float>", (float value) =>
         {
             var player = Object.FindFirstObjectByType<PlayerController>();
+            player.CharacterController.LookSensitivityMouse = value;
             return $"mousesens {player.CharacterController.LookSensitivityMouse}";
         });
 
@@ -115,10 +115,10 @@ public static class DebugCommands
             return $"controllersens {player.CharacterController.LookSensitivityController}";
         });
 
-        // The value is accepted but not applied; only the current sensitivity is reported.
         parser.RegisterCommand("controllersens <float>", (float value) =>
         {
             var player = Object.FindFirstObjectByType<PlayerController>();
+            player.CharacterController.LookSensitivityController = value;
             return $"controllersens {player.CharacterController.LookSensitivityController}";
         });
 

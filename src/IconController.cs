@@ -54,6 +54,7 @@ public class IconController : MonoBehaviour
     {
         debugPanel = FindFirstObjectByType<DebugPanelController>();
         rectTransform = GetComponent<RectTransform>();
+        followContainerInitialLocalPos = followContainer.localPosition;
     }
 
     private void Update()

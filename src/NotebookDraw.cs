@@ -365,9 +365,9 @@ public class NotebookDraw : MonoBehaviour
     // Draws a line of pixels between two points.
     private static void DrawLineWithCircles(Texture2D tex, Vector2 a, Vector2 b, float radius, float alpha)
     {
-        // About 1.5 circles per pixel of distance keeps the stroke gap-free. Identical points give
-        // 0 steps, and 0/0 makes t NaN.
-        int steps = Mathf.CeilToInt(Vector2.Distance(a, b) * 1.5f);
+        // About 1.5 circles per pixel of distance keeps the stroke gap-free; identical points still
+        // take one step.
+        int steps = Mathf.Max(1, Mathf.CeilToInt(Vector2.Distance(a, b) * 1.5f));
         for (int i = 0; i <= steps; i++)
         {
             float t = (float)i / steps;
@@ -456,7 +456,7 @@ public class NotebookDraw : MonoBehaviour
         notebookPage.texture = page.texture;        
         pageNumberText.text = (currentPageIndex + 1).ToString();
 
-        return oldPageIndex != pageIndex;
+        return oldPageIndex != currentPageIndex;
     }
 
     private void OpenNotebook()

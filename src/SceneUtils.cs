@@ -79,7 +79,7 @@ public static class SceneUtils
         onComplete?.Invoke();
     }
 
-    public static async Task LoadScene(string id, string spawnPointId, float fadeOutTime = 0f, float fadeInTime = 0f)
+    public static async Task LoadScene(string id, string spawnPointId = null, float fadeOutTime = 0f, float fadeInTime = 0f)
     {
         Debug.Log("LoadScene called: " + id + ".");
 

@@ -35,14 +35,13 @@ public static class TimeManager
 
     private static void UpdatePauseState()
     {
-        // Time is paused only while every recorded request is a pause; any resumed id unpauses. An
-        // empty dictionary counts as paused but Paused starts false, so nothing changes.
-        bool shouldPause = true;
+        // Time is paused while any recorded request is a pause.
+        bool shouldPause = false;
         foreach (var request in pauseRequests.Values)
         {
-            if (request == false)
+            if (request)
             {
-                shouldPause = false;
+                shouldPause = true;
                 break;
             }
         }

@@ -1,0 +1,86 @@
+// Stand-in of Unity's Camera, Light, Renderer and MeshRenderer (UnityEngine), written for this project's scripts; not Unity's code.
+using System;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public RenderTexture targetTexture { get; set; }
+
+        public float fieldOfView { get; set; } = 60f;
+
+        public float nearClipPlane { get; set; } = 0.3f;
+
+        public float farClipPlane { get; set; } = 1000f;
+
+        public int pixelWidth => targetTexture != null ? targetTexture.width : 800;
+
+        public int pixelHeight => targetTexture != null ? targetTexture.height : 450;
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float halfHeight = local.z * MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfWidth = halfHeight * pixelWidth / pixelHeight;
+            return new Vector3(
+                (local.x / halfWidth * 0.5f + 0.5f) * pixelWidth,
+                (local.y / halfHeight * 0.5f + 0.5f) * pixelHeight,
+                local.z);
+        }
+    }
+
+    public class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+
+        public float range { get; set; } = 10f;
+    }
+
+    public class Renderer : Component
+    {
+        // Replaced, never written into, so a clone sharing the array cannot change this renderer's slots.
+        private Material[] materials = new Material[0];
+        private Material ownMaterial;
+
+        public bool enabled { get; set; } = true;
+
+        public Material[] sharedMaterials
+        {
+            get => (Material[])materials.Clone();
+            set => materials = value == null ? new Material[0] : (Material[])value.Clone();
+        }
+
+        public Material sharedMaterial
+        {
+            get => materials.Length > 0 ? materials[0] : null;
+            set
+            {
+                Material[] copy = materials.Length > 0 ? (Material[])materials.Clone() : new Material[1];
+                copy[0] = value;
+                materials = copy;
+            }
+        }
+
+        public Material material
+        {
+            get
+            {
+                Material shared = sharedMaterial;
+                if (shared is null || ReferenceEquals(shared, ownMaterial))
+                    return shared;
+                ownMaterial = new Material(shared) { name = shared.name + " (Instance)" };
+                sharedMaterial = ownMaterial;
+                return ownMaterial;
+            }
+            set
+            {
+                sharedMaterial = value;
+                ownMaterial = value;
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+}
