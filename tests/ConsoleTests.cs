@@ -141,6 +141,7 @@ public class ConsoleTests
 
         TestGame.Command("loadscene main");
         Assert.False(consoleUI.activeSelf);
+        Engine.Run(1f);
     }
 }
 
