@@ -3,14 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random s_rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_rng = new System.Random(seed);
-        }
-
-        public static float value => (float)s_rng.NextDouble();
+        private static readonly System.Random s_rng = new System.Random();
 
         public static float Range(float minInclusive, float maxInclusive)
         {
@@ -24,16 +17,6 @@ namespace UnityEngine
                 return minInclusive;
             }
             return s_rng.Next(minInclusive, maxExclusive);
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
         }
     }
 }
