@@ -5,10 +5,8 @@ namespace UnityEngine
     {
         private static readonly System.Random s_rng = new System.Random();
 
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)s_rng.NextDouble() * (maxInclusive - minInclusive);
-        }
+        public static float Range(float minInclusive, float maxInclusive) =>
+            minInclusive + (float)s_rng.NextDouble() * (maxInclusive - minInclusive);
 
         public static int Range(int minInclusive, int maxExclusive)
         {
