@@ -99,17 +99,21 @@ public class NotebookTests
     }
 
     [Fact]
-    public void HoldingThePenStillInksNoStrayPixel()
+    public void HoldingThePenStillLeavesOtherPixelsAlone()
     {
         TestGame.Boot();
         TestGame.Tap("<Keyboard>/tab");
 
+        // A dot on the page's corner pixel, then the pen held still in the middle.
+        Stroke(46, 261, 261, 1);
+        float corner = PageTexture().GetPixel(0, 0).a;
         Stroke(225, 400, 400, 1);
         Engine.Press("<Mouse>/leftButton");
         Engine.Run(0.1f);
 
         Assert.True(PageTexture().GetPixel(140, 180).a > 0.5f);
-        Assert.Equal(0f, PageTexture().GetPixel(0, 0).a);
+        Assert.True(corner > 0f);
+        Assert.Equal(corner, PageTexture().GetPixel(0, 0).a);
     }
 
     [Fact]

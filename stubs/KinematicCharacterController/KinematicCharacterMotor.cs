@@ -7,7 +7,7 @@ namespace KinematicCharacterController
 {
     public class KinematicCharacterMotor : MonoBehaviour
     {
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation, bool bypassInterpolation = true)
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
         {
             transform.SetPositionAndRotation(position, rotation);
         }

@@ -7,11 +7,7 @@ namespace UnityEngine
     {
         public RenderTexture targetTexture { get; set; }
 
-        public float fieldOfView { get; set; } = 60f;
-
-        public float nearClipPlane { get; set; } = 0.3f;
-
-        public float farClipPlane { get; set; } = 1000f;
+        public float fieldOfView { get; } = 60f;
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : 800;
 
@@ -40,15 +36,8 @@ namespace UnityEngine
     {
         // Replaced, never written into, so a clone sharing the array cannot change this renderer's slots.
         private Material[] materials = new Material[0];
-        private Material ownMaterial;
 
-        public bool enabled { get; set; } = true;
-
-        public Material[] sharedMaterials
-        {
-            get => (Material[])materials.Clone();
-            set => materials = value == null ? new Material[0] : (Material[])value.Clone();
-        }
+        public Material[] sharedMaterials => (Material[])materials.Clone();
 
         public Material sharedMaterial
         {
@@ -63,20 +52,7 @@ namespace UnityEngine
 
         public Material material
         {
-            get
-            {
-                Material shared = sharedMaterial;
-                if (shared is null || ReferenceEquals(shared, ownMaterial))
-                    return shared;
-                ownMaterial = new Material(shared) { name = shared.name + " (Instance)" };
-                sharedMaterial = ownMaterial;
-                return ownMaterial;
-            }
-            set
-            {
-                sharedMaterial = value;
-                ownMaterial = value;
-            }
+            set => sharedMaterial = value;
         }
     }
 

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject => this;
-
         public bool activeSelf => activeSelfValue;
 
         public bool activeInHierarchy =>
@@ -112,8 +110,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -146,11 +142,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy)
                     Engine.Deactivate(go);
                 foreach (Component c in go.components)
-                {
-                    if (c is Behaviour b && b.awoken)
-                        Engine.Send(b, "OnDestroy");
                     c.destroyed = true;
-                }
                 go.destroyed = true;
                 Engine.Unregister(go);
             }
@@ -172,15 +164,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 
@@ -189,12 +175,8 @@ namespace UnityEngine
             if (destroyed)
                 return;
 
-            if (this is Behaviour b && b.awoken)
-            {
-                if (b.isActiveAndEnabled)
-                    Engine.Send(b, "OnDisable");
-                Engine.Send(b, "OnDestroy");
-            }
+            if (this is Behaviour b && b.awoken && b.isActiveAndEnabled)
+                Engine.Send(b, "OnDisable");
             gameObject.components.Remove(this);
             destroyed = true;
         }
@@ -225,14 +207,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.stopped = true;
-        }
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public sealed class Coroutine

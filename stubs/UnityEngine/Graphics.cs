@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null);
-
         // No shader runs here, so the material is not applied: the source's pixels are copied as they are.
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {

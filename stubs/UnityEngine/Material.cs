@@ -37,10 +37,6 @@ namespace UnityEngine
         public static void SetGlobalInt(string name, int value) => globalFloats[name] = value;
 
         public static int GetGlobalInt(string name) => (int)globalFloats.GetValueOrDefault(name);
-
-        public static void SetGlobalFloat(string name, float value) => globalFloats[name] = value;
-
-        public static float GetGlobalFloat(string name) => globalFloats.GetValueOrDefault(name);
     }
 
     public class Material : Object
@@ -53,19 +49,15 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             floats = new(source.floats);
             vectors = new(source.vectors);
             textures = new(source.textures);
         }
-
-        public Shader shader { get; set; }
 
         public Texture mainTexture
         {
@@ -83,20 +75,9 @@ namespace UnityEngine
 
         public void SetVector(int nameID, Vector4 value) => vectors[nameID] = value;
 
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-
         public Vector4 GetVector(int nameID) => vectors.GetValueOrDefault(nameID);
 
         public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-
-        // Colours and vectors share one store, as one shader property can be read either way.
-        public void SetColor(int nameID, Color value) => SetVector(nameID, value);
-
-        public void SetColor(string name, Color value) => SetVector(name, value);
-
-        public Color GetColor(int nameID) => GetVector(nameID);
-
-        public Color GetColor(string name) => GetVector(name);
 
         public void SetTexture(int nameID, Texture value) => textures[nameID] = value;
 
@@ -104,10 +85,6 @@ namespace UnityEngine
 
         public Texture GetTexture(int nameID) => textures.GetValueOrDefault(nameID);
 
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
-
         public bool HasProperty(int nameID) => floats.ContainsKey(nameID) || vectors.ContainsKey(nameID) || textures.ContainsKey(nameID);
-
-        public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
     }
 }

@@ -9,12 +9,10 @@ namespace UnityEngine
 {
     public enum FindObjectsInactive { Exclude, Include }
 
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     public class Object
     {
-        private static int nextInstanceId = 1;
-        private readonly int instanceId = nextInstanceId++;
         private string objectName = "";
 
         internal bool destroyed;
@@ -24,10 +22,6 @@ namespace UnityEngine
             get => objectName;
             set => objectName = value;
         }
-
-        public int GetInstanceID() => instanceId;
-
-        public override string ToString() => $"{name} ({GetType().Name})";
 
         public static bool operator ==(Object a, Object b)
         {
@@ -48,21 +42,15 @@ namespace UnityEngine
                 Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) => obj?.DestroyNow();
-
         internal virtual void DestroyNow()
         {
             destroyed = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Cloner.Clone(original, position, rotation);
 
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
-
-        public static T FindAnyObjectByType<T>() where T : Object => FindFirstObjectByType<T>();
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object =>
             FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
@@ -133,7 +121,7 @@ namespace UnityEngine
     // into the hierarchy are pointed at the copies.
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> copies = new();
@@ -144,8 +132,7 @@ namespace UnityEngine
                 if (pair.Key is Component c && c is not Transform)
                     CopyFields(c, pair.Value, copies);
             }
-            if (position.HasValue)
-                copy.transform.SetPositionAndRotation(position.Value, rotation.Value);
+            copy.transform.SetPositionAndRotation(position, rotation);
             foreach (GameObject go in copy.Hierarchy())
             {
                 go.SetActiveQuietly(copies.Keys.OfType<GameObject>().First(g => copies[g] == go).activeSelf);

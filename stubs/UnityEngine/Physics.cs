@@ -1,25 +1,22 @@
 // Stand-in of Unity's BoxCollider, Physics.Raycast and Collision (UnityEngine), written for this
 // project's scripts; not Unity's code. Colliders are axis-aligned boxes; there is no simulation, the
 // host reports hits with Engine.Collide.
-using System.Linq;
 
 namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
         // Ray and box meet by the slab method; false when the box is behind or out of reach.
         internal bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, out float distance)
         {
             Vector3 scale = transform.lossyScale;
-            Vector3 middle = transform.position + Vector3.Scale(center, scale);
+            Vector3 middle = transform.position;
             Vector3 half = Vector3.Scale(size, scale) * 0.5f;
             float near = 0f;
             float far = maxDistance;
@@ -51,17 +48,16 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             Vector3 dir = direction.normalized;
             bool found = false;
-            foreach (BoxCollider box in Object.FindObjectsByType<BoxCollider>(FindObjectsSortMode.None).Where(b => b.enabled))
+            foreach (BoxCollider box in Object.FindObjectsByType<BoxCollider>(FindObjectsSortMode.None))
             {
                 if (box.Raycast(origin, dir, maxDistance, out float distance) && (!found || distance < hitInfo.distance))
                 {
@@ -82,14 +78,12 @@ namespace UnityEngine
     {
         private readonly ContactPoint contact;
 
-        internal Collision(GameObject gameObject, Vector3 relativeVelocity, Vector3 point)
+        internal Collision(Vector3 relativeVelocity, Vector3 point)
         {
-            this.gameObject = gameObject;
             this.relativeVelocity = relativeVelocity;
             contact = new ContactPoint { point = point };
         }
 
-        public GameObject gameObject { get; }
         public Vector3 relativeVelocity { get; }
 
         public ContactPoint GetContact(int index) => contact;

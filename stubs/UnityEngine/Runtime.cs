@@ -51,7 +51,7 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
@@ -85,13 +85,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None, Backspace, Tab, Return, Escape, Space, BackQuote,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow, DownArrow, RightArrow, LeftArrow,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-    }
+    public enum KeyCode { BackQuote, F1 }
 
     public static class Input
     {

@@ -4,11 +4,11 @@ using SkiaSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8, RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { Alpha8, RGB24, RGBA32 }
 
-    public enum RenderTextureFormat { ARGB32, Default }
+    public enum RenderTextureFormat { ARGB32 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public enum TextureWrapMode { Repeat, Clamp }
 
@@ -29,8 +29,6 @@ namespace UnityEngine
         public int height { get; }
 
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -61,16 +59,9 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y)
         {
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Math.Clamp(x, 0, width - 1);
-                y = Math.Clamp(y, 0, height - 1);
-            }
-            else
-            {
-                x = ((x % width) + width) % width;
-                y = ((y % height) + height) % height;
-            }
+            // Textures repeat, Unity's default wrap mode.
+            x = ((x % width) + width) % width;
+            y = ((y % height) + height) % height;
             return pixels[y * width + x];
         }
 
@@ -84,14 +75,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < pixels.Length; i++)
                 pixels[i] = Store(colors[i]);
-        }
-
-        public Color32[] GetPixels32()
-        {
-            Color32[] colors = new Color32[pixels.Length];
-            for (int i = 0; i < pixels.Length; i++)
-                colors[i] = pixels[i];
-            return colors;
         }
 
         public void Apply()
@@ -154,10 +137,7 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth) : base(width, height)
         {
-            this.depth = depth;
         }
-
-        public int depth { get; }
 
         public static RenderTexture active { get; set; }
 
@@ -178,9 +158,9 @@ namespace UnityEngine
             this.depthBufferBits = depthBufferBits;
         }
 
-        public int width { get; set; }
+        public int width { get; }
 
-        public int height { get; set; }
+        public int height { get; }
 
         public int depthBufferBits { get; set; }
     }

@@ -35,7 +35,7 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        public void SetParent(Transform newParent, bool worldPositionStays)
         {
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
@@ -48,10 +48,6 @@ namespace UnityEngine
                 rotation = worldRotation;
             }
         }
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 lossyScale =>
             parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
@@ -68,23 +64,11 @@ namespace UnityEngine
             set => localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
+        public Vector3 localEulerAngles => localRotation.eulerAngles;
 
         public Vector3 forward => rotation * Vector3.forward;
-
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
 
@@ -101,7 +85,7 @@ namespace UnityEngine
             rotation = newRotation;
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion turn = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self)
@@ -109,21 +93,11 @@ namespace UnityEngine
             else
                 rotation = turn * rotation;
         }
-
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-
-        public Transform Find(string childName) => children.Find(c => c.name == childName);
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
 
         public Rect rect => new(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
 

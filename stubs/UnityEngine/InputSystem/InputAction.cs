@@ -57,8 +57,6 @@ namespace UnityEngine.InputSystem
 
         public T ReadValue<T>() where T : struct => value is T t ? t : default;
 
-        public override string ToString() => $"{actionMap.name}/{name}";
-
         internal bool IsBoundTo(string path)
         {
             foreach (InputBinding b in bindingList)
@@ -202,7 +200,7 @@ namespace UnityEngine.InputSystem
         {
             if (handlers == null)
                 return;
-            CallbackContext ctx = new(this, callbackPhase, control, callbackValue);
+            CallbackContext ctx = new(callbackPhase, control, callbackValue);
             foreach (Delegate d in handlers.GetInvocationList())
             {
                 try
@@ -225,15 +223,13 @@ namespace UnityEngine.InputSystem
         {
             private readonly object value;
 
-            internal CallbackContext(InputAction action, InputActionPhase phase, InputControl control, object value)
+            internal CallbackContext(InputActionPhase phase, InputControl control, object value)
             {
-                this.action = action;
                 this.phase = phase;
                 this.control = control;
                 this.value = value;
             }
 
-            public InputAction action { get; }
             public InputActionPhase phase { get; }
             public InputControl control { get; }
             public bool started => phase == InputActionPhase.Started;

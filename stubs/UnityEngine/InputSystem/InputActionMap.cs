@@ -40,8 +40,6 @@ namespace UnityEngine.InputSystem
                 action.OnDisable();
         }
 
-        public override string ToString() => name;
-
         internal void Add(InputAction action) => actionList.Add(action);
     }
 }

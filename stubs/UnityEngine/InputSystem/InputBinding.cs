@@ -57,7 +57,5 @@ namespace UnityEngine.InputSystem
             }
             return string.Join(" ", words);
         }
-
-        public override string ToString() => path;
     }
 }

@@ -6,18 +6,14 @@ namespace UnityEngine.InputSystem
 {
     public class InputControl
     {
-        internal InputControl(InputDevice device, string path, string name)
+        internal InputControl(InputDevice device, string path)
         {
             this.device = device ?? (InputDevice)this;
             this.path = path;
-            this.name = name;
         }
 
         public InputDevice device { get; }
         public string path { get; }
-        public string name { get; }
-
-        public override string ToString() => path;
     }
 
     public abstract class InputDevice : InputControl
@@ -25,7 +21,7 @@ namespace UnityEngine.InputSystem
         private readonly Dictionary<string, InputControl> controls = new(StringComparer.OrdinalIgnoreCase);
 
         protected InputDevice(string name)
-            : base(null, "/" + name, name)
+            : base(null, "/" + name)
         {
         }
 
@@ -33,8 +29,7 @@ namespace UnityEngine.InputSystem
         {
             if (!controls.TryGetValue(controlPath, out InputControl control))
             {
-                string controlName = controlPath.Substring(controlPath.LastIndexOf('/') + 1);
-                control = new InputControl(this, path + "/" + controlPath, controlName);
+                control = new InputControl(this, path + "/" + controlPath);
                 controls[controlPath] = control;
             }
             return control;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Rendering.RenderGraphModule
 {
     [Flags]
-    public enum AccessFlags { Read = 1, Write = 2, ReadWrite = Read | Write }
+    public enum AccessFlags { Write = 2 }
 
     public delegate void BaseRenderFunc<PassData, ContextType>(PassData data, ContextType context);
 
@@ -20,8 +20,6 @@ namespace UnityEngine.Rendering.RenderGraphModule
     {
         public string name;
         public bool clearBuffer;
-        public int width;
-        public int height;
     }
 
     public struct RasterGraphContext
@@ -120,17 +118,8 @@ namespace UnityEngine.Rendering.RenderGraphModule.Util
     {
         public struct BlitMaterialParameters
         {
-            public TextureHandle source;
-            public TextureHandle destination;
-            public Material material;
-            public int shaderPass;
-
             public BlitMaterialParameters(TextureHandle source, TextureHandle destination, Material material, int pass)
             {
-                this.source = source;
-                this.destination = destination;
-                this.material = material;
-                shaderPass = pass;
             }
         }
 

@@ -32,15 +32,12 @@ namespace UnityEngine.Rendering.Universal
             resourceData.cameraColor = graph.CreateTexture(new TextureDesc
             {
                 name = "_CameraTargetAttachment",
-                width = camera.pixelWidth,
-                height = camera.pixelHeight,
             });
 
             UniversalCameraData cameraData = frameData.Create<UniversalCameraData>();
-            cameraData.camera = camera;
             cameraData.targetTexture = camera.targetTexture;
 
-            RenderingData renderingData = new() { cameraData = new CameraData { renderer = renderer, camera = camera } };
+            RenderingData renderingData = new() { cameraData = new CameraData { renderer = renderer } };
 
             renderer.activeRenderPassQueue.Clear();
             foreach (ScriptableRendererFeature feature in renderer.rendererFeatures.ToList())

@@ -17,9 +17,6 @@ namespace UnityEngine.Rendering
 
     public class CommandBuffer
     {
-        public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor)
-        {
-        }
     }
 
     // Draws nothing: the renderer is not rebuilt, passes are only recorded and their functions run.

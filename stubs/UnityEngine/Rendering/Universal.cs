@@ -6,20 +6,14 @@ namespace UnityEngine.Rendering.Universal
 {
     public enum RenderPassEvent
     {
-        BeforeRendering = 0,
-        BeforeRenderingOpaques = 250,
         AfterRenderingOpaques = 300,
-        BeforeRenderingTransparents = 450,
-        AfterRenderingTransparents = 500,
         BeforeRenderingPostProcessing = 550,
         AfterRenderingPostProcessing = 600,
-        AfterRendering = 1000,
     }
 
     public struct CameraData
     {
         public ScriptableRenderer renderer;
-        public Camera camera;
     }
 
     public struct RenderingData
@@ -44,12 +38,10 @@ namespace UnityEngine.Rendering.Universal
 
     public class UniversalCameraData : ContextItem
     {
-        public Camera camera;
         public RenderTexture targetTexture;
 
         public override void Reset()
         {
-            camera = null;
             targetTexture = null;
         }
     }
@@ -114,7 +106,7 @@ namespace UnityEngine.Rendering.Universal
         }
 
         public static TextureHandle CreateRenderGraphTexture(RenderGraph renderGraph, RenderTextureDescriptor desc, string name, bool clear) =>
-            renderGraph.CreateTexture(new TextureDesc { name = name, clearBuffer = clear, width = desc.width, height = desc.height });
+            renderGraph.CreateTexture(new TextureDesc { name = name, clearBuffer = clear });
     }
 
     // Stands for what the pipeline asset file holds: one renderer with these features.
@@ -134,8 +126,8 @@ namespace UnityEngine.Rendering.Universal
 
     public static class RenderingUtils
     {
-        public static bool ReAllocateIfNeeded(ref RTHandle handle, in RenderTextureDescriptor descriptor, FilterMode filterMode = FilterMode.Point,
-            TextureWrapMode wrapMode = TextureWrapMode.Repeat, string name = "")
+        public static bool ReAllocateIfNeeded(ref RTHandle handle, in RenderTextureDescriptor descriptor, FilterMode filterMode,
+            TextureWrapMode wrapMode, string name)
         {
             if (handle != null && !handle.released && handle.descriptor.width == descriptor.width && handle.descriptor.height == descriptor.height
                 && handle.descriptor.depthBufferBits == descriptor.depthBufferBits)
