@@ -133,9 +133,10 @@ namespace UnityEngine
                     CopyFields(c, pair.Value, copies);
             }
             copy.transform.SetPositionAndRotation(position, rotation);
-            foreach (GameObject go in copy.Hierarchy())
+            foreach (var pair in copies)
             {
-                go.SetActiveQuietly(copies.Keys.OfType<GameObject>().First(g => copies[g] == go).activeSelf);
+                if (pair.Key is GameObject go)
+                    ((GameObject)pair.Value).SetActiveQuietly(go.activeSelf);
             }
             foreach (GameObject go in copy.Hierarchy())
             {
