@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public enum FilterMode { Point, Bilinear }
 
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture : Object
     {
