@@ -20,8 +20,9 @@ namespace UnityEngine
             if (Engine.GetAsset(path) is T asset)
                 return asset;
 
-            string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(Root, path)))
-                ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Root, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
+            string folder = Path.GetDirectoryName(Path.Combine(Root, path));
+            string file = Directory.Exists(folder)
+                ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault()
                 : null;
             return file == null ? null : LoadFile(file) as T;
         }

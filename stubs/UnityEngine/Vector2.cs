@@ -51,9 +51,6 @@ namespace UnityEngine
         public override bool Equals(object obj) => obj is Vector2 other && x.Equals(other.x) && y.Equals(other.y);
         public override int GetHashCode() => HashCode.Combine(x, y);
 
-        public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
-
         public string ToString(string format, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format))
