@@ -126,7 +126,7 @@ public static class DebugCommands
         {
             // Looks up the object by its exact name, so renaming the scene object breaks this
             // command.
-            if (ObjectUtils.TryFindByName<GameObject>("Reflection Ref (Sphere)", out var reflectionRef))
+            if (ObjectUtils.TryFindByName<GameObject>("Reflection Ref (Sphere)", out var reflectionRef, true))
             {
                 reflectionRef.SetActive(value);
                 return $"reflection ref {reflectionRef.activeSelf}";

@@ -90,6 +90,7 @@ public class ConsoleTests
         Assert.Equal(0.5f, character.LookSensitivityController);
         Assert.Equal("reflection ref False", TestGame.Command("reflection ref false"));
         Assert.False(TestGame.Named("Reflection Ref (Sphere)").activeSelf);
+        Assert.Equal("reflection ref True", TestGame.Command("reflection ref true"));
         Assert.Equal("ssr False", TestGame.Command("ssr 0"));
         Assert.False(RendererFeatureUtils.FindFirstRendererFeatureOfType<ScreenSpaceReflection>().isActive);
         Assert.Equal("fade 0.5", TestGame.Command("fade 0.5"));
