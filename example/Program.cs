@@ -48,7 +48,7 @@ public static class Program
                     Engine.Frame();
                     break;
                 case "collide":
-                    GameObject target = Find(words[1]);
+                    GameObject target = ObjectUtils.FindByName<GameObject>(words[1], true);
                     Engine.Collide(target, Vector3.down * Number(words[2]), target.transform.position);
                     break;
                 case "show" when words.Length == 1:
@@ -65,9 +65,6 @@ public static class Program
     }
 
     private static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
-
-    private static GameObject Find(string name) =>
-        Object.FindObjectsByType<GameObject>(FindObjectsInactive.Include, FindObjectsSortMode.None).FirstOrDefault(g => g.name == name);
 
     private static void ShowScreen()
     {
@@ -87,8 +84,7 @@ public static class Program
 
     private static void ShowObject(string name)
     {
-        GameObject go = Find(name);
-        if (go == null)
+        if (!ObjectUtils.TryFindByName(name, out GameObject go, true))
         {
             Console.WriteLine($"{name}: not found");
             return;

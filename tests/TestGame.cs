@@ -32,8 +32,7 @@ internal static class TestGame
 
     public static T Find<T>() where T : Object => Object.FindFirstObjectByType<T>();
 
-    public static GameObject Named(string name) =>
-        Object.FindObjectsByType<GameObject>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(g => g.name == name);
+    public static GameObject Named(string name) => ObjectUtils.FindByName<GameObject>(name, true);
 
     public static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
