@@ -30,8 +30,9 @@ public class FadePostRenderPass : ScriptableRenderPass
         // value.
         blitMaterial.SetFloat(fadeAlphaId, fadeAlpha);
 
-        // Disable intermediate texture — we manage it ourselves via tempTextureHandle
-        requiresIntermediateTexture = false;
+        // Requests an intermediate colour texture so the camera colour can be read as a blit input
+        // instead of the back buffer.
+        requiresIntermediateTexture = true;
     }
 
     // ─── Render Graph path ───────────────────────────────────────────────────
@@ -99,10 +100,10 @@ public class FadePostRenderPass : ScriptableRenderPass
 
         using (new ProfilingScope(cmd, new ProfilingSampler(passName)))
         {
-            // The old path cannot redirect the camera target, so it copies out and back, both
-            // through the material.
+            // The old path cannot redirect the camera target, so it copies out through the
+            // material and plainly back.
             Blit(cmd, currentCameraColorTarget, tempTextureHandle, blitMaterial, 0);
-            Blit(cmd, tempTextureHandle, currentCameraColorTarget, blitMaterial, 0);
+            Blit(cmd, tempTextureHandle, currentCameraColorTarget);
         }
 
         context.ExecuteCommandBuffer(cmd);

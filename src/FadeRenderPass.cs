@@ -30,8 +30,9 @@ public class FadeRenderPass : ScriptableRenderPass
         // last value set here.
         blitMaterial.SetFloat(fadeAlphaId, fadeAlpha);
 
-        // Disable intermediate texture — we manage it ourselves via tempTextureHandle
-        requiresIntermediateTexture = false;
+        // Requests an intermediate colour texture so the camera colour can be read as a blit input
+        // instead of the back buffer.
+        requiresIntermediateTexture = true;
     }
 
     // ─── Render Graph path ───────────────────────────────────────────────────
@@ -102,10 +103,10 @@ public class FadeRenderPass : ScriptableRenderPass
 
         using (new ProfilingScope(cmd, new ProfilingSampler(passName)))
         {
-            // Old path cannot swap the camera target, so it blits out and back, applying the
-            // material on both passes.
+            // Old path cannot swap the camera target, so it blits out through the material and
+            // copies the result back.
             Blit(cmd, currentCameraColorTarget, tempTextureHandle, blitMaterial, 0);
-            Blit(cmd, tempTextureHandle, currentCameraColorTarget, blitMaterial, 0);
+            Blit(cmd, tempTextureHandle, currentCameraColorTarget);
         }
 
         context.ExecuteCommandBuffer(cmd);

@@ -45,6 +45,7 @@ public class NotebookPageDisplay : MonoBehaviour
         blendMaterial.SetTexture("_BaseTex", baseAlbedo);
         blendMaterial.SetTexture("_DrawingTex", drawing);
         Graphics.Blit(null, finalRenderTexture, blendMaterial);
+        Destroy(blendMaterial);
 
         Texture2D finalTexture = new Texture2D(width, height, TextureFormat.RGB24, mipChain: true);
 

@@ -27,10 +27,9 @@ public class OutlineMaskRenderPass : ScriptableRenderPass
 
         UniversalCameraData cameraData = frameContext.Get<UniversalCameraData>();
 
-        // targetTexture is null for a camera rendering to the screen, so this pass expects a
-        // camera with a render texture.
-        int width = cameraData.targetTexture.width;
-        int height = cameraData.targetTexture.height;
+        // The camera's pixel size holds for a render texture and for the screen alike.
+        int width = cameraData.camera.pixelWidth;
+        int height = cameraData.camera.pixelHeight;
 
         // Creates a temporary render texture for "packing" our outlines.
         var descriptor = new RenderTextureDescriptor(width, height, RenderTextureFormat.ARGB32, 0);
@@ -54,6 +53,8 @@ public class OutlineMaskRenderPass : ScriptableRenderPass
 
             foreach (var r in visibleOutlineObjects)
             {
+                int submeshIndex = 0;
+
                 // We need to get the snapping factor for each renderer.
                 foreach (var m in r.sharedMaterials)
                 {
@@ -65,9 +66,8 @@ public class OutlineMaskRenderPass : ScriptableRenderPass
                         outlineMaskMaterial.SetFloat(vertexSnappingFactorId, vertexSnappingFactor);
                     }
 
-                    // Draws once per material slot, without a submesh index, using the mask
-                    // material each time.
-                    context.cmd.DrawRenderer(r, outlineMaskMaterial);
+                    // Draws the submesh of each material slot, using the mask material each time.
+                    context.cmd.DrawRenderer(r, outlineMaskMaterial, submeshIndex++);
                 }
             }
         });

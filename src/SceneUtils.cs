@@ -64,8 +64,7 @@ public static class SceneUtils
 
         while (!operation.isDone)
         {
-            // Leaves the loop at 0.9 and waits one frame after activation before onComplete, which
-            // may run before the scene has finished activating.
+            // Leaves the loop at 0.9, then waits for activation to finish before onComplete.
             if (operation.progress >= 0.9f)
                 break;
 
@@ -74,7 +73,8 @@ public static class SceneUtils
 
         operation.allowSceneActivation = true;
 
-        yield return null;
+        while (!operation.isDone)
+            yield return null;
 
         onComplete?.Invoke();
     }
@@ -109,14 +109,11 @@ public static class SceneUtils
 
         SpawnPoint spawnPoint = ObjectUtils.FindAllByType<SpawnPoint>().FirstOrDefault((SpawnPoint s) => s.Id == spawnPointId);
 
-        if (spawnPoint != null)
+        if (spawnPoint != null && characterController != null)
         {
-            // characterController is not null-checked here, so a matching spawn point in a scene
-            // without a character throws.
             characterController.Motor.SetPositionAndRotation(spawnPoint.transform.position, spawnPoint.transform.rotation);
-            // Yaw and pitch are taken from the spawn point's local Euler angles, so its parent's
-            // rotation is ignored.
-            characterController.SetYawPitch(spawnPoint.transform.localEulerAngles.y, spawnPoint.transform.localEulerAngles.x);
+            // Yaw and pitch come from the spawn point's world rotation, as its position does.
+            characterController.SetYawPitch(spawnPoint.transform.eulerAngles.y, spawnPoint.transform.eulerAngles.x);
         }
 
 

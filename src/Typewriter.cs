@@ -124,12 +124,13 @@ public class Typewriter : MonoBehaviour
         }
 
         stateTimer += Time.deltaTime;
-        // Deletion is cumulative from the start of deleting: at 60 per second, 0.05 s removes 3
-        // characters in total, not 3 per frame.
+        // The timer keeps only the time not yet spent on deleted characters, so at 60 per second
+        // 0.05 s removes 3 characters in total, not 3 per frame.
         float charsToDelete = stateTimer * deleteCharsPerSecond;
         int newLength = Mathf.Max(0, current.Length - Mathf.CeilToInt(charsToDelete));
 
         textField.text = current.Substring(0, newLength);
+        stateTimer -= (current.Length - newLength) / deleteCharsPerSecond;
 
         if (newLength == 0)
             stateTimer = 0f;

@@ -31,6 +31,20 @@ public class BootTests
     }
 
     [Fact]
+    public void LoadAtASpawnPointWithNoCharacterStillResumesAndFadesIn()
+    {
+        TestGame.Boot();
+        Engine.AddScene("Empty", () => Engine.SetField(new GameObject("Start", typeof(SpawnPoint)).GetComponent<SpawnPoint>(), "id", "Start"));
+
+        _ = SceneUtils.LoadScene("Empty", "Start", 0.5f, 0.5f);
+        Engine.Run(2f);
+
+        Assert.NotNull(TestGame.Find<SpawnPoint>());
+        Assert.False(TimeManager.Paused);
+        Assert.Equal(0f, RendererFeatureUtils.FindFirstRendererFeatureOfType<FadeRendererFeature>().FadeAlpha);
+    }
+
+    [Fact]
     public void F1ReloadsSceneZeroAndBootsAgain()
     {
         TestGame.Boot();

@@ -63,14 +63,19 @@ public class WorldTests
     }
 
     [Fact]
-    public void RenderPassesAreSkippedOnABackBufferTarget()
+    public void RenderPassesRunOnACameraThatRendersToTheScreen()
     {
         TestGame.Boot();
         TestGame.Named("Game Camera").GetComponent<Camera>().targetTexture = null;
 
-        string log = TestGame.Log(Engine.Frame);
+        // Facing the safe, the outline passes run; turned away, only the fade passes do.
+        string outlined = TestGame.Log(Engine.Frame);
+        Engine.Set("<Mouse>/delta", new Vector2(900f, 0f));
+        Engine.Frame();
+        string faded = TestGame.Log(Engine.Frame);
 
-        Assert.Contains("Error: Skipping render pass. FadeRenderPass requires an intermediate ColorTexture", log);
+        Assert.Equal("", outlined);
+        Assert.Equal("", faded);
     }
 
     [Fact]

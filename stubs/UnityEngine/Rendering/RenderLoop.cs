@@ -28,13 +28,13 @@ namespace UnityEngine.Rendering.Universal
             ContextContainer frameData = new();
 
             UniversalResourceData resourceData = frameData.Create<UniversalResourceData>();
-            resourceData.isActiveTargetBackBuffer = camera.targetTexture == null;
             resourceData.cameraColor = graph.CreateTexture(new TextureDesc
             {
                 name = "_CameraTargetAttachment",
             });
 
             UniversalCameraData cameraData = frameData.Create<UniversalCameraData>();
+            cameraData.camera = camera;
             cameraData.targetTexture = camera.targetTexture;
 
             RenderingData renderingData = new() { cameraData = new CameraData { renderer = renderer } };
@@ -53,6 +53,10 @@ namespace UnityEngine.Rendering.Universal
                     Debug.LogException(e);
                 }
             }
+
+            // A screen camera gets an intermediate color texture when any enqueued pass asks for one.
+            resourceData.isActiveTargetBackBuffer = camera.targetTexture == null
+                && !renderer.activeRenderPassQueue.Any(p => p.requiresIntermediateTexture);
 
             // OrderBy is stable, so passes of one event keep their enqueue order.
             foreach (ScriptableRenderPass pass in renderer.activeRenderPassQueue.OrderBy(p => p.renderPassEvent).ToList())

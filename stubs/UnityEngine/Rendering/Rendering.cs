@@ -26,7 +26,7 @@ namespace UnityEngine.Rendering
         {
         }
 
-        public void DrawRenderer(Renderer renderer, Material material)
+        public void DrawRenderer(Renderer renderer, Material material, int submeshIndex = 0)
         {
         }
     }

@@ -38,10 +38,12 @@ namespace UnityEngine.Rendering.Universal
 
     public class UniversalCameraData : ContextItem
     {
+        public Camera camera;
         public RenderTexture targetTexture;
 
         public override void Reset()
         {
+            camera = null;
             targetTexture = null;
         }
     }
@@ -66,7 +68,7 @@ namespace UnityEngine.Rendering.Universal
         {
         }
 
-        protected void Blit(CommandBuffer cmd, RTHandle source, RTHandle destination, Material material, int passIndex)
+        protected void Blit(CommandBuffer cmd, RTHandle source, RTHandle destination, Material material = null, int passIndex = 0)
         {
         }
     }
