@@ -35,7 +35,6 @@ namespace UnityEngine.Rendering.Universal
 
             UniversalCameraData cameraData = frameData.Create<UniversalCameraData>();
             cameraData.camera = camera;
-            cameraData.targetTexture = camera.targetTexture;
 
             RenderingData renderingData = new() { cameraData = new CameraData { renderer = renderer } };
 

@@ -39,12 +39,10 @@ namespace UnityEngine.Rendering.Universal
     public class UniversalCameraData : ContextItem
     {
         public Camera camera;
-        public RenderTexture targetTexture;
 
         public override void Reset()
         {
             camera = null;
-            targetTexture = null;
         }
     }
 
