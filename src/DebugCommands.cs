@@ -44,7 +44,7 @@ public static class DebugCommands
         parser.RegisterCommand("vsync <int>", (int value) =>
         {
             if (value < 0 || value > 2)
-                return $"vsync must be 0, 1, or 2";
+                return "vsync must be 0, 1, or 2";
 
             QualitySettings.vSyncCount = value;
             return $"vsync {QualitySettings.vSyncCount}";
@@ -131,7 +131,7 @@ public static class DebugCommands
                 reflectionRef.SetActive(value);
                 return $"reflection ref {reflectionRef.activeSelf}";
             }
-            return $"reflection ref object not found.";
+            return "reflection ref object not found.";
         });
 
 
@@ -168,7 +168,7 @@ public static class DebugCommands
         {
             var player = Object.FindFirstObjectByType<PlayerController>();
             player.Inventory.AddItem(id, 1);
-            return $"player inventory add {id} {1}";
+            return $"player inventory add {id} 1";
         });
 
         parser.RegisterCommand("flashlight intensity", () =>

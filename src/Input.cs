@@ -143,16 +143,16 @@ public static class Input
         // Short symbolic overrides
         Dictionary<string, string> shortKeys = new()
         {
-            [$"<Keyboard>/rightArrow"] = "->",
-            [$"<Keyboard>/leftArrow"] = "<-",
-            [$"<Keyboard>/upArrow"] = "^",
-            [$"<Keyboard>/downArrow"] = "v",
+            ["<Keyboard>/rightArrow"] = "->",
+            ["<Keyboard>/leftArrow"] = "<-",
+            ["<Keyboard>/upArrow"] = "^",
+            ["<Keyboard>/downArrow"] = "v",
             // PlayStation
-            [$"<DualShockGamepad>/buttonEast"] = "O",
-            [$"<DualShockGamepad>/buttonSouth"] = "X",
+            ["<DualShockGamepad>/buttonEast"] = "O",
+            ["<DualShockGamepad>/buttonSouth"] = "X",
             // DualSense
-            [$"<DualSenseGamepadHID>/buttonEast"] = "O",
-            [$"<DualSenseGamepadHID>/buttonSouth"] = "X",
+            ["<DualSenseGamepadHID>/buttonEast"] = "O",
+            ["<DualSenseGamepadHID>/buttonSouth"] = "X",
         };
 
         // Keyed on the exact binding path; a generic gamepad path will not hit these entries.
