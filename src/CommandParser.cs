@@ -224,7 +224,7 @@ public class CommandParser
 
     private static bool TryParseFloat(string value, out float result)
     {
-        var cultureInfo = new NumberFormatInfo
+        var numberFormat = new NumberFormatInfo
         {
             NumberDecimalSeparator = ".",
             CurrencyDecimalSeparator = "."
@@ -235,7 +235,7 @@ public class CommandParser
         // current culture. Group separators are not supported.
         value = value.Replace(',', '.');
 
-        return float.TryParse(value, styles, cultureInfo, out result);
+        return float.TryParse(value, styles, numberFormat, out result);
     }
 
 
