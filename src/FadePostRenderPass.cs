@@ -62,14 +62,14 @@ public class FadePostRenderPass : ScriptableRenderPass
         var passData = frameData.Create<FadePostPassData>();
         passData.texture = tempTexture;
 
-        RenderGraphUtils.BlitMaterialParameters paraMaterial = new(
+        RenderGraphUtils.BlitMaterialParameters parameters = new(
             activeColorTexture,
             tempTexture,
             blitMaterial,
             0
         );
         // A single blit is enough because camera color is redirected to the result below.
-        renderGraph.AddBlitPass(paraMaterial, passName);
+        renderGraph.AddBlitPass(parameters, passName);
 
         // Point camera color at the temp texture so the next pass reads from it
         resourceData.cameraColor = tempTexture;

@@ -64,7 +64,7 @@ public class FadeRenderPass : ScriptableRenderPass
         var passData = frameData.Create<FadePassData>();
         passData.texture = tempTexture;
 
-        RenderGraphUtils.BlitMaterialParameters paraMaterial = new(
+        RenderGraphUtils.BlitMaterialParameters parameters = new(
             activeColorTexture,
             tempTexture,
             blitMaterial,
@@ -72,7 +72,7 @@ public class FadeRenderPass : ScriptableRenderPass
         );
         // One blit into the temp texture; no copy back is needed because camera color is
         // re-pointed below.
-        renderGraph.AddBlitPass(paraMaterial, passName);
+        renderGraph.AddBlitPass(parameters, passName);
 
         // Point camera color at the temp texture so the next pass reads from it
         resourceData.cameraColor = tempTexture;
