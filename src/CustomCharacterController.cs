@@ -57,7 +57,7 @@ public class CustomCharacterController : MonoBehaviour
             ? Quaternion.Euler(pitch, yaw, 0f) * input * noClipSpeed
             : Quaternion.Euler(0f, yaw, 0f) * input * moveSpeed;
 
-        ApplyRotation(transform.position + velocity * Time.deltaTime);
+        ApplyPositionAndRotation(transform.position + velocity * Time.deltaTime);
     }
 
     public void ResetVelocity()
@@ -68,17 +68,17 @@ public class CustomCharacterController : MonoBehaviour
     public void ResetPitch()
     {
         pitch = 0f;
-        ApplyRotation(transform.position);
+        ApplyPositionAndRotation(transform.position);
     }
 
     public void SetYawPitch(float yaw, float pitch)
     {
         this.yaw = yaw;
         this.pitch = pitch;
-        ApplyRotation(transform.position);
+        ApplyPositionAndRotation(transform.position);
     }
 
-    private void ApplyRotation(Vector3 position)
+    private void ApplyPositionAndRotation(Vector3 position)
     {
         Motor.SetPositionAndRotation(position, Quaternion.Euler(0f, yaw, 0f));
         cameraTransform.localRotation = Quaternion.Euler(pitch, 0f, 0f);
